@@ -78,8 +78,7 @@ public class CameraControl : MonoBehaviour
 
     float GetGreatestDistance()
     {
-        // Also removes destroyed targets. Removing inside the loop skips the entry after each
-        // removed one.
+        // Also removes destroyed targets.
         if (targets.Count == 0) return 0f;
 
         var OriginPos = Vector3.zero;
@@ -90,7 +89,7 @@ public class CameraControl : MonoBehaviour
         {
             if(targets[i] == null)
             {
-                targets.Remove(targets[i]);
+                targets.RemoveAt(i--);
             }
             else
             {
@@ -118,7 +117,7 @@ public class CameraControl : MonoBehaviour
         {
             if (targets[i] == null)
             {
-                targets.Remove(targets[i]);
+                targets.RemoveAt(i--);
             }
             else
             {

@@ -217,7 +217,7 @@ public class GameController : MonoBehaviourPunCallbacks
                 StartCoroutine(CountDown());
                 gamestate = GameState.play;
             }
-            else if (curmode == (byte)Mode.rank)
+            else if (curmode == (byte)Mode.dual)
             {
                 StartCoroutine(NextRound(para));
             }

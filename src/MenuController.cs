@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Photon.Pun;
 using Photon.Realtime;
 using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 public class MenuController : MonoBehaviourPunCallbacks
 {
@@ -841,7 +842,7 @@ public class MenuController : MonoBehaviourPunCallbacks
 
     public void PlayVersus()
     {
-        gamecon.mode = Mode.fight;
+        gamecon.mode = Mode.versus;
         CreateRoom();
         // SelectChar reads is2Player to open the second player's menu after the first pick.
         gamecon.is2Player = true;

@@ -89,12 +89,11 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         else
         {
             // Online, the second actor in the queue plays team 2 and faces the other way.
-            // otherteam keeps its default 2, so a team 2 fighter hands attack right to itself
-            // through otherteam.
             if(photonView.Owner.ActorNumber == gamecon.ActorQueue[1])
             {
                 team = 2;
                 curmul = -1;
+                otherteam = 1;
             }
             else if(photonView.Owner.ActorNumber == gamecon.ActorQueue[0])
             {
@@ -121,7 +120,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         {
             // Eases MoveDir toward TargetMoveDir rather than snapping. Values under 0.001 go to
             // zero so the fighter stops still instead of creeping.
-            MoveDir.x = Mathf.Lerp(MoveDir.x, TargetMoveDir, Time.deltaTime * smoothactionmul);
+            MoveDir.x = Mathf.Lerp(MoveDir.x, TargetMoveDir, Time.deltaTime * actionmul);
             if (Mathf.Abs(MoveDir.x) < 0.001f)
             {
                 MoveDir.x = 0;
@@ -791,7 +790,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         }else if (stream.IsReading)
         {
             // Sent as a byte, so the unboxed value has to be cast to byte first.
-            action = (action)stream.ReceiveNext();
+            action = (action)(byte)stream.ReceiveNext();
         }
     }
 }

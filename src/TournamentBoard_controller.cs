@@ -32,7 +32,7 @@ public class TournamentBoard_controller : MonoBehaviour
     public int mainfloor;
     void Start()
     {
-
+        InitP();
     }
 
     void Update()
@@ -166,6 +166,11 @@ public class TournamentBoard_controller : MonoBehaviour
                 mainfloor = 2;
                 xpos = X_Linepos_5[now_round - 5];
             }
+            // Each side is the team of its half of the match's block that has not lost.
+            int half = mainfloor == 2 ? 2 : 4;
+            int first = mainfloor == 2 ? (now_round - 5) * 4 : 0;
+            team1_num = System.Array.IndexOf(isLose, false, first, half);
+            team2_num = System.Array.IndexOf(isLose, false, first + half, half);
         }
         else 
         {

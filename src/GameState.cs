@@ -1,0 +1,7 @@
+public enum GameState
+{
+    menu,
+    play,
+    wait,
+    end
+}

@@ -1,0 +1,12 @@
+public enum action
+{
+    idle,
+    forward,
+    backward,
+    attacking,
+    blocking,
+    repost,
+    sakud,
+    stepblock,
+    twing
+}

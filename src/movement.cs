@@ -1,0 +1,7 @@
+public enum movement
+{
+    back,
+    step,
+    attack,
+    block
+}
