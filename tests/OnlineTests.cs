@@ -151,6 +151,11 @@ public class OnlineTests : SceneTest
         menu.LeaveRoom();
         Run(0.1f);
         Assert.True(menu.joinPage.activeSelf);
+
+        Restart();
+        Practice();
+        menu.LeaveRoom();
+        Assert.True(menu.offlineUI.activeSelf && !menu.gameUI.activeSelf);
     }
 
     [Fact]

@@ -39,7 +39,6 @@ namespace Photon.Pun
         public bool IsReading => !IsWriting;
         public void SendNext(object obj) => data.Add(obj);
         public object ReceiveNext() => data[read++];
-        public object[] ToArray() => data.ToArray();
     }
 
     public class ServerSettings

@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => EngineHost.step;
-        public static float time => (float)EngineHost.time;
     }
 
     public enum KeyCode { None, A, D, G, H, Comma, Period, LeftArrow, RightArrow, Tab }
