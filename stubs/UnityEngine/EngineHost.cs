@@ -55,9 +55,11 @@ namespace UnityEngine
             Contacts();
             Each("Update");
             foreach (var b in Behaviours())
+            {
                 foreach (var c in b.coroutines.ToList())
                     if (!b.destroyed && !c.done && c.Due) c.Step();
-            foreach (var b in Behaviours()) b.coroutines.RemoveAll(c => c.done);
+                b.coroutines.RemoveAll(c => c.done);
+            }
             Each("LateUpdate");
             frameCount++;
             time = frameCount * (double)step;
