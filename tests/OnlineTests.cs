@@ -9,8 +9,7 @@ public class OnlineTests : SceneTest
     [Fact]
     public void ConnectNamesThePlayerAndShowsTheRegion()
     {
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         Assert.True(menu.joinPage.activeSelf);
         Assert.Matches("^Player[0-9]+$", PhotonNetwork.NickName);
         Assert.Equal("Europe", menu.servername.text);
@@ -29,8 +28,7 @@ public class OnlineTests : SceneTest
     [Fact]
     public void CreateRoomMakesTheCreatorHeadTheQueue()
     {
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         menu.OpenCreateMenu();
         var creation = menu.CreateMenu.GetComponent<RoomCreation>();
         creation.SelectOne(2);
@@ -50,8 +48,7 @@ public class OnlineTests : SceneTest
     [Fact]
     public void ATakenRoomNameFails()
     {
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         Random.InitState(7);
         int digit = Random.Range(0, 10);
         Random.InitState(7);
@@ -65,8 +62,7 @@ public class OnlineTests : SceneTest
     [Fact]
     public void FindRoomKeepsTryingUntilARoomOpens()
     {
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         menu.FindRoom();
         Run(0.1f);
         Assert.Equal("no open room", menu.debugMessage.text);
@@ -78,8 +74,7 @@ public class OnlineTests : SceneTest
         Assert.Equal("555", menu.gameState.text);
 
         Restart();
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         menu.FindRoom();
         Run(0.1f);
         menu.CancelFind();
@@ -93,8 +88,7 @@ public class OnlineTests : SceneTest
     [Fact]
     public void JoinRoomByCode()
     {
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         menu.OpenJoinMenu();
         Assert.True(menu.JoinCode.activeSelf);
         menu.CloseJoin();
@@ -161,8 +155,7 @@ public class OnlineTests : SceneTest
     [Fact]
     public void AChangeOfMasterMakesEveryoneLeave()
     {
-        menu.Connect();
-        Run(0.1f);
+        Connect();
         var alice = PhotonServer.OpenRoom("777", "Alice");
         menu.inputCode.text = "777";
         menu.JoinRoom();

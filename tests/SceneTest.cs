@@ -66,11 +66,17 @@ public abstract class SceneTest : IDisposable
         Hold(KeyCode.G, 0.3f);
     }
 
-    // Online in a room made here, which Bob enters, his client setting his games and wins to 0.
-    protected Player OnlineRoom()
+    // Connect clicked and the master server's answer in.
+    protected void Connect()
     {
         menu.Connect();
         Run(0.1f);
+    }
+
+    // Online in a room made here, which Bob enters, his client setting his games and wins to 0.
+    protected Player OnlineRoom()
+    {
+        Connect();
         menu.CreateRoom();
         Run(0.1f);
         return Enter("Bob");

@@ -152,7 +152,7 @@ namespace Photon.Pun
             var room = new Room(roomName, roomOptions?.MaxPlayers ?? 0);
             if (offlineMode)
             {
-                Created(room);
+                Join(room, true);
                 return true;
             }
             Later(() =>
@@ -163,17 +163,9 @@ namespace Photon.Pun
                     return;
                 }
                 PhotonServer.rooms.Add(room);
-                Created(room);
+                Join(room, true);
             });
             return true;
-        }
-
-        static void Created(Room room)
-        {
-            room.Add(LocalPlayer);
-            CurrentRoom = room;
-            Raise(c => c.OnCreatedRoom());
-            Raise(c => c.OnJoinedRoom());
         }
 
         public static bool JoinRoom(string roomName)
@@ -200,10 +192,11 @@ namespace Photon.Pun
             return true;
         }
 
-        static void Join(Room room)
+        static void Join(Room room, bool created = false)
         {
             room.Add(LocalPlayer);
             CurrentRoom = room;
+            if (created) Raise(c => c.OnCreatedRoom());
             Raise(c => c.OnJoinedRoom());
         }
 
