@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using ExitGames.Client.Photon;
+using Photon.Pun;
 using Photon.Realtime;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -18,10 +19,13 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     static readonly Dictionary<string, Player> others = new Dictionary<string, Player>();
+    static readonly Dictionary<string, GameObject> fighters = new Dictionary<string, GameObject>();
 
-    public static void Main()
+    // "mobile" builds the scene as a phone build has it, with the on-screen pad.
+    public static void Main(string[] options)
     {
         var scene = MainScene.Build();
+        scene.menu.isMobile = options.Contains("mobile");
         EngineHost.Frames(1);
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -47,9 +51,30 @@ public static class Program
                     p.SetCustomProperties(new Hashtable { { "total", 0 }, { "win", 0 } });
                     break;
                 case "leave": PhotonServer.Leave(others[w[1]]); break;
-                // An RPC that another player's client sends to the GameController.
-                case "rpc": PhotonServer.Rpc(scene.game.photonView, w[1]); break;
-                default: Click(w[0], w.Length > 1 ? w[1] : null); break;
+                // An RPC that another player's client sends to the GameController, with its arguments.
+                case "rpc":
+                    var rpc = typeof(GameController).GetMethod(w[1]);
+                    try { PhotonServer.Rpc(scene.game.photonView, w[1], Args(rpc, w.Skip(2).ToArray())); }
+                    catch (Exception e) { Debug.LogException(e); }
+                    break;
+                // That player's client spawns its fighter at its place in the queue, seen here as a remote copy.
+                case "spawn":
+                    var place = scene.game.ActorQueue.IndexOf(others[w[1]].ActorNumber);
+                    fighters[w[1]] = PhotonServer.Instantiate(others[w[1]], w[2], scene.game.player_start[place].position);
+                    break;
+                case "despawn": Object.Destroy(fighters[w[1]]); break;
+                // That player's client streams its fighter's action, as a byte.
+                case "state": PhotonServer.Serialize(fighters[w[1]].GetComponent<PhotonView>(), (byte)Enum.Parse<action>(w[2])); break;
+                // A button that shows or hides an object.
+                case "show": case "hide":
+                    var shown = Shown().Select(c => c.transform).SelectMany(t => Enumerable.Range(0, t.childCount).Select(t.GetChild))
+                        .FirstOrDefault(t => t.name == w[1]);
+                    if (shown == null) Console.WriteLine("no object " + w[1] + " on the screen");
+                    else shown.gameObject.SetActive(w[0] == "show");
+                    // The next frame starts what was shown, before any click on it.
+                    EngineHost.Frames(1);
+                    break;
+                default: Click(w[0], w.Skip(1).ToArray()); break;
             }
         }
         Console.WriteLine("--- screen ---");
@@ -62,22 +87,25 @@ public static class Program
     static IEnumerable<Component> Shown() => Object.FindObjectsOfType<Component>();
 
     // Name.Method [arg]: the handler a button calls, Name being a component's type or its object's name.
-    static void Click(string target, string arg)
+    static void Click(string target, string[] arg)
     {
         var parts = target.Split('.');
         foreach (var c in Shown().Where(c => c.GetType().Name == parts[0] || c.name == parts[0]))
         {
             var m = c.GetType().GetMethod(parts[1]);
             if (m == null) continue;
-            var ps = m.GetParameters();
-            var args = ps.Select(q => q.ParameterType == typeof(PointerEventData) ? new PointerEventData()
-                : Convert.ChangeType(arg, q.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-            try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null); }
+            try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, Args(m, arg), null); }
             catch (Exception e) { Debug.LogException(e); }
             return;
         }
         Console.WriteLine("no button " + target + " on the screen");
     }
+
+    // The words after a method's name as its parameters; a comma list is a byte array.
+    static object[] Args(MethodInfo m, string[] words) => m.GetParameters().Select((q, i) =>
+        q.ParameterType == typeof(PointerEventData) ? new PointerEventData()
+        : q.ParameterType == typeof(byte[]) ? words[i].Split(',').Select(byte.Parse).ToArray()
+        : Convert.ChangeType(i < words.Length ? words[i] : null, q.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 
     // set <object> <value>: a Slider dragged, a Dropdown picked or an InputField typed in.
     static void Set(string name, string value)

@@ -139,8 +139,9 @@ public class OnlineTests : SceneTest
         Assert.Equal(new List<int> { 1, 2 }, game.ActorQueue);
         Run(3.1f);
         Assert.True(game.playercon == null);
-        // Bob leaves too: the last one waits.
+        // Bob leaves too, his fighter with him: the last one waits.
         PhotonServer.Leave(bob);
+        Assert.True(other == null);
         Assert.Equal(("..Wait for players..", GameState.wait), (menu.debugMessage.text, game.gamestate));
         menu.LeaveRoom();
         Run(0.1f);

@@ -122,9 +122,11 @@ namespace Photon.Realtime
             return player;
         }
 
-        // Another player leaves the local player's room.
+        // Another player leaves the local player's room, and the objects it instantiated go with it.
         public static void Leave(Player player)
         {
+            foreach (var view in UnityEngine.Object.FindObjectsOfType<PhotonView>().Where(v => v.Owner == player))
+                UnityEngine.Object.Destroy(view.gameObject);
             var room = player.room;
             bool switched = Remove(player);
             PhotonNetwork.Raise(c => c.OnPlayerLeftRoom(player));

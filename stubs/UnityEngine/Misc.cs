@@ -45,7 +45,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "fencing");
+        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "fencing");
     }
 
     public static class JsonUtility
