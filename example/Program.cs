@@ -19,7 +19,6 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     static readonly Dictionary<string, Player> others = new Dictionary<string, Player>();
-    static readonly Dictionary<string, GameObject> fighters = new Dictionary<string, GameObject>();
 
     // "mobile" builds the scene as a phone build has it, with the on-screen pad.
     public static void Main(string[] options)
@@ -60,14 +59,14 @@ public static class Program
                 // That player's client spawns its fighter at its place in the queue, seen here as a remote copy.
                 case "spawn":
                     var place = scene.game.ActorQueue.IndexOf(others[w[1]].ActorNumber);
-                    fighters[w[1]] = PhotonServer.Instantiate(others[w[1]], w[2], scene.game.player_start[place].position);
+                    PhotonServer.Instantiate(others[w[1]], w[2], scene.game.player_start[place].position);
                     break;
-                case "despawn": Object.Destroy(fighters[w[1]]); break;
+                case "despawn": Object.Destroy(Fighter(w[1]).gameObject); break;
                 // That player's client streams its fighter's action, as a byte.
-                case "state": PhotonServer.Serialize(fighters[w[1]].GetComponent<PhotonView>(), (byte)Enum.Parse<action>(w[2])); break;
+                case "state": PhotonServer.Serialize(Fighter(w[1]), (byte)Enum.Parse<action>(w[2])); break;
                 // A button that shows or hides an object.
                 case "show": case "hide":
-                    var shown = Shown().Select(c => c.transform).SelectMany(t => Enumerable.Range(0, t.childCount).Select(t.GetChild))
+                    var shown = Object.FindObjectsOfType<Transform>().SelectMany(t => Enumerable.Range(0, t.childCount).Select(t.GetChild))
                         .FirstOrDefault(t => t.name == w[1]);
                     if (shown == null) Console.WriteLine("no object " + w[1] + " on the screen");
                     else shown.gameObject.SetActive(w[0] == "show");
@@ -83,6 +82,9 @@ public static class Program
     }
 
     static float Seconds(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    // The view of the fighter that another player owns.
+    static PhotonView Fighter(string player) => Object.FindObjectsOfType<PhotonView>().First(v => v.Owner == others[player]);
 
     static IEnumerable<Component> Shown() => Object.FindObjectsOfType<Component>();
 
