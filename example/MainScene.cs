@@ -106,6 +106,7 @@ public class MainScene
         set.invertY = Check("invertY", set.General.transform);
         set.isFullsce = Check("fullscreen", set.Display.transform);
         set.Screenres = Add<Dropdown>("screenres", set.Display.transform);
+        set.grphic_lvl = Add<Dropdown>("graphic_lvl", set.Graphics.transform);
         set.master = Add<Slider>("master", set.sounds.transform);
         set.music = Add<Slider>("music", set.sounds.transform);
         set.se = Add<Slider>("se", set.sounds.transform);

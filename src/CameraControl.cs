@@ -82,7 +82,8 @@ public class CameraControl : MonoBehaviour
         if (targets.Count == 0) return 0f;
 
         var OriginPos = Vector3.zero;
-        if(targets[0] != null) OriginPos = targets[0].position;
+        var first = targets.Find(t => t != null);
+        if (first != null) OriginPos = first.position;
 
         var bounds = new Bounds(OriginPos, Vector3.zero);
         for (int i = 0; i < targets.Count; i++)
@@ -110,7 +111,8 @@ public class CameraControl : MonoBehaviour
         if (targets.Count == 0) return Vector3.zero;
 
         var OriginPos = Vector3.zero;
-        if (targets[0] != null) OriginPos = targets[0].position;
+        var first = targets.Find(t => t != null);
+        if (first != null) OriginPos = first.position;
 
         var bounds = new Bounds(OriginPos, Vector3.zero);
         for (int i = 0; i < targets.Count; i++)

@@ -53,6 +53,8 @@ public class MenuController : MonoBehaviourPunCallbacks
 
     public Text servername;
     public GameObject serverlist_menu;
+    // The region that ConnectToserver connects to once the old connection has closed.
+    private string nextRegion;
 
     public GameObject postProcess;
     public Light sun;
@@ -394,12 +396,18 @@ public class MenuController : MonoBehaviourPunCallbacks
 
     public void ConnectToserver(string server)
     {
+        nextRegion = server;
         PhotonNetwork.Disconnect();
-        PhotonNetwork.ConnectToRegion(server);
         SetDebug("Connecting..");
         // This text stays until OnConnectedToMaster calls UpdateRegion for the new region.
         servername.text = "changing..";
         serverlist_menu.SetActive(false);
+    }
+
+    public override void OnDisconnected(DisconnectCause cause)
+    {
+        if (nextRegion != null) PhotonNetwork.ConnectToRegion(nextRegion);
+        nextRegion = null;
     }
 
     public void openServerMenu()
@@ -590,7 +598,7 @@ public class MenuController : MonoBehaviourPunCallbacks
             {
                 yield return new WaitForSeconds(1);
                 count--;
-                if (gamecon.isSelectedChar || !SelectCharMenu2.activeSelf)
+                if (!SelectCharMenu2.activeSelf)
                     noforcesel = true;
             }
 

@@ -386,6 +386,7 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
             action = action.idle;
             if (isPerform)
             {
+                isPerform = false;
                 photonView.RPC("LoseAttackRight", RpcTarget.MasterClient);
             }
         }

@@ -92,6 +92,8 @@ public class Setting : MonoBehaviour
 
         isFullsce.isCheck = SaveLoad.cur_setting.fullscreen;
         Screenres.value = SaveLoad.cur_setting.screenres;
+        // graphic_lvl 0 marks a record for the defaults, so the first option is level 1.
+        grphic_lvl.value = SaveLoad.cur_setting.graphic_lvl - 1;
 
         master.value = SaveLoad.cur_setting.master;
         music.value = SaveLoad.cur_setting.music;
@@ -133,6 +135,7 @@ public class Setting : MonoBehaviour
 
         SaveLoad.cur_setting.fullscreen = isFullsce.isCheck;
         SaveLoad.cur_setting.screenres = Screenres.value;
+        SaveLoad.cur_setting.graphic_lvl = grphic_lvl.value + 1;
 
         SaveLoad.cur_setting.invertX = invertX.isCheck;
         SaveLoad.cur_setting.invertY = invertY.isCheck;

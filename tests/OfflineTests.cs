@@ -145,6 +145,10 @@ public class OfflineTests : SceneTest
         Run(0.4f);
         Assert.Equal(2, game.attackRight);
         Assert.Equal((grey, green), (menu.side_1_light.color, menu.side_2_light.color));
+        // Handed on once: a later step keeps attack right.
+        game.DecideAttackRight(1);
+        p.MovementCommand(movement.step);
+        Assert.Equal(1, game.attackRight);
     }
 
     [Fact]

@@ -56,6 +56,7 @@ public class SettingsTests : SceneTest
         set.invertY.Check();
         set.master.value = 0.3f;
         set.Screenres.value = 0;
+        set.grphic_lvl.value = 2;
         set.SaveSetting();
         Assert.False(menu.Settingpad.activeSelf || menu.postProcess.activeSelf);
         Assert.Equal(LightShadows.None, menu.sun.shadows);
@@ -64,6 +65,8 @@ public class SettingsTests : SceneTest
         Restart();
         Assert.Equal((0.3f, false), (SaveLoad.cur_setting.master, SaveLoad.cur_setting.invertY));
         Assert.Equal(640, Screen.width);
+        s.setting.LoadSetting(2);
+        Assert.Equal(2, s.setting.grphic_lvl.value);
         menu.OpenSetting();
         menu.CloseSetting();
         Assert.False(menu.Settingpad.activeSelf);

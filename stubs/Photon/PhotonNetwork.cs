@@ -54,6 +54,7 @@ namespace Photon.Pun
     public class MonoBehaviourPunCallbacks : MonoBehaviourPun
     {
         public virtual void OnConnectedToMaster() { }
+        public virtual void OnDisconnected(DisconnectCause cause) { }
         public virtual void OnCreatedRoom() { }
         public virtual void OnCreateRoomFailed(short returnCode, string message) { }
         public virtual void OnJoinedRoom() { }
@@ -128,8 +129,14 @@ namespace Photon.Pun
 
         public static bool ConnectUsingSettings() => ConnectToRegion(PhotonServerSettings.AppSettings.FixedRegion);
 
+        // Refused until a connection has closed, as a disconnect closes it on a later frame.
         public static bool ConnectToRegion(string region)
         {
+            if (connected)
+            {
+                Debug.Log("ConnectToRegion refused: not disconnected yet");
+                return false;
+            }
             connected = true;
             Later(() =>
             {
@@ -143,8 +150,13 @@ namespace Photon.Pun
         {
             if (CurrentRoom != null && !offlineMode) PhotonServer.Remove(LocalPlayer);
             CurrentRoom = null;
-            connected = offlineMode = false;
+            offlineMode = false;
             pending.Clear();
+            Later(() =>
+            {
+                connected = false;
+                Raise(c => c.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
+            });
         }
 
         public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)

@@ -29,6 +29,8 @@ namespace Photon.Realtime
         public string FixedRegion = "eu";
     }
 
+    public enum DisconnectCause { DisconnectByClientLogic }
+
     public class RoomOptions
     {
         public int MaxPlayers;
