@@ -54,13 +54,11 @@ public class GameController : MonoBehaviourPunCallbacks
 
         if (num == 1)
         {
-            GameObject player1 = PhotonNetwork.Instantiate("player", playerPos, Quaternion.identity, 0);
-            playercon = player1.GetComponent<PlayerController>();
+            playercon = PhotonNetwork.Instantiate("player", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
         }
         else if (num == 2)
         {
-            GameObject player1 = PhotonNetwork.Instantiate("player2", playerPos, Quaternion.identity, 0);
-            playercon = player1.GetComponent<PlayerController>();
+            playercon = PhotonNetwork.Instantiate("player2", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
         }
 
         menucon.SetDebug("Spawned player");
@@ -78,13 +76,11 @@ public class GameController : MonoBehaviourPunCallbacks
 
         if (num == 1)
         {
-            GameObject player1 = PhotonNetwork.Instantiate("player", playerPos, Quaternion.identity, 0);
-            playercon = player1.GetComponent<PlayerController>();
+            playercon = PhotonNetwork.Instantiate("player", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
         }
         else if (num == 2)
         {
-            GameObject player1 = PhotonNetwork.Instantiate("player2", playerPos, Quaternion.identity, 0);
-            playercon = player1.GetComponent<PlayerController>();
+            playercon = PhotonNetwork.Instantiate("player2", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
         }
 
         menucon.SetDebug("Spawned player");
@@ -103,13 +99,11 @@ public class GameController : MonoBehaviourPunCallbacks
 
         if (num == 1)
         {
-            GameObject player1 = PhotonNetwork.Instantiate("player", playerPos, Quaternion.identity, 0);
-            player2con = player1.GetComponent<PlayerController>();
+            player2con = PhotonNetwork.Instantiate("player", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
         }
         else if (num == 2)
         {
-            GameObject player1 = PhotonNetwork.Instantiate("player2", playerPos, Quaternion.identity, 0);
-            player2con = player1.GetComponent<PlayerController>();
+            player2con = PhotonNetwork.Instantiate("player2", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
         }
         player2con.isPlayer2 = true;
 
@@ -123,26 +117,22 @@ public class GameController : MonoBehaviourPunCallbacks
         Vector3 playerPos = player_start[1].position;
         if (diff == 0)
         {
-            GameObject bot1 = PhotonNetwork.Instantiate("passive_bot", playerPos, Quaternion.identity, 0);
-            player2con = bot1.GetComponent<PlayerController>();
+            player2con = PhotonNetwork.Instantiate("passive_bot", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
             photonView.RPC("SendUpdatePlayer", RpcTarget.All);
         }
         else if (diff == 1)
         {
-            GameObject bot1 = PhotonNetwork.Instantiate("easy_bot", playerPos, Quaternion.identity, 0);
-            player2con = bot1.GetComponent<PlayerController>();
+            player2con = PhotonNetwork.Instantiate("easy_bot", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
             photonView.RPC("SendUpdatePlayer", RpcTarget.All);
         }
         else if (diff == 2)
         {
-            GameObject bot1 = PhotonNetwork.Instantiate("normal_bot", playerPos, Quaternion.identity, 0);
-            player2con = bot1.GetComponent<PlayerController>();
+            player2con = PhotonNetwork.Instantiate("normal_bot", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
             photonView.RPC("SendUpdatePlayer", RpcTarget.All);
         }
         else if (diff == 3)
         {
-            GameObject bot1 = PhotonNetwork.Instantiate("hard_bot", playerPos, Quaternion.identity, 0);
-            player2con = bot1.GetComponent<PlayerController>();
+            player2con = PhotonNetwork.Instantiate("hard_bot", playerPos, Quaternion.identity, 0).GetComponent<PlayerController>();
             photonView.RPC("SendUpdatePlayer", RpcTarget.All);
         }
 
@@ -436,7 +426,7 @@ public class GameController : MonoBehaviourPunCallbacks
             {
                 if (actors[i] > 0)
                 {
-                    ActorQueue.Add((int)actors[i]);
+                    ActorQueue.Add(actors[i]);
                 }
             }
         }
