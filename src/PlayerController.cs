@@ -524,7 +524,6 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
     public void GetHit(string hitpart, action act,PlayerController attacker, Vector3 pos)
     {
         byte isHit = 0;//0:no1:block2:lose3:resist
-        bool IsSendMessage = false;
         switch (act)//相手の行動値
         {
             case action.twing:
@@ -604,38 +603,33 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         }
 
 
-        byte isblock = 0;
+        byte isSword = 0;
         if (hitpart == "sword")
         {
-            isblock = 1;
+            isSword = 1;
         }
         else if (hitpart == "body")
         {
-            isblock = 0;
+            isSword = 0;
         }
 
-        if (isHit > 0)
-        {
-            IsSendMessage = true;
-        }
-
-        if (IsSendMessage){
-            // isblock picks the effect: 1 for sword sparks, 0 for body impact.
-            photonView.RPC("HitPUN", RpcTarget.All, isblock, pos.x, pos.y, pos.z, isHit);
+        if (isHit > 0){
+            // isSword picks the effect: 1 for sword sparks, 0 for body impact.
+            photonView.RPC("HitPUN", RpcTarget.All, isSword, pos.x, pos.y, pos.z, isHit);
         }
     }
 
     [PunRPC]
-    public void HitPUN(byte num, float Zx, float Zy, float Zz,byte command)
+    public void HitPUN(byte num, float x, float y, float z,byte command)
     {
         if (num == 1)//sword
         {
-            Instantiate(HitParticle, new Vector3(Zx, Zy, Zz), Quaternion.identity);
+            Instantiate(HitParticle, new Vector3(x, y, z), Quaternion.identity);
         }else if(num == 0)//body
         {
             se.Play(1);
             se.Play(2);
-            Instantiate(BodyParticle, new Vector3(Zx, Zy, Zz), Quaternion.identity);
+            Instantiate(BodyParticle, new Vector3(x, y, z), Quaternion.identity);
         }
 
 
@@ -681,18 +675,18 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         {
             if (gamecon.gamestate == GameState.play)
             {
-                byte w = 0;
+                byte scoring = 0;
                 if (team == 1)
                 {
-                    w = 2;
+                    scoring = 2;
                     gamecon.Team2_score++;
                 }
                 else if (team == 2)
                 {
                     gamecon.Team1_score++;
-                    w = 1;
+                    scoring = 1;
                 }
-                gamecon.CheckForNextAction(w);
+                gamecon.CheckForNextAction(scoring);
             }
         }
     }
@@ -705,19 +699,19 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
         {
             if (gamecon.gamestate == GameState.play)
             {
-                byte w = 0;
+                byte scoring = 0;
                 if (team == 1)
                 {
                     // Dying lowers the dying fighter's own team score.
                     gamecon.Team1_score--;
-                    w = 2;
+                    scoring = 2;
                 }
                 else if (team == 2)
                 {
                     gamecon.Team2_score--;
-                    w = 1;
+                    scoring = 1;
                 }
-                gamecon.CheckForNextAction(w);
+                gamecon.CheckForNextAction(scoring);
             }
         }
     }
@@ -752,21 +746,17 @@ public class PlayerController : MonoBehaviourPunCallbacks, IPunObservable
     {
         if (num == 0)
         {
-            int w = Random.Range(0, 2);
-            voicese.Play(w);
+            voicese.Play(Random.Range(0, 2));
         }
         else if (num == 1)
         {
-            int w = Random.Range(5, 7);
-            voicese.Play(w);
+            voicese.Play(Random.Range(5, 7));
         } else if (num == 2)
         {
-            int w = Random.Range(2, 5);
-            voicese.Play(w);
+            voicese.Play(Random.Range(2, 5));
         }else if (num == 3)
         {
-            int w = Random.Range(7, 9);
-            voicese.Play(w);
+            voicese.Play(Random.Range(7, 9));
         }
     }
 
