@@ -441,11 +441,9 @@ public class MenuController : MonoBehaviourPunCallbacks
         {
             // The local win/total are reset to 0 on every join, before the score request.
             // Scoreboard_manager reads these same "total" and "win" keys.
-            int total=0;
-            int win=0;
             Hashtable playerCustomProperties = new Hashtable();
-            playerCustomProperties.Add("total", total);
-            playerCustomProperties.Add("win", win);
+            playerCustomProperties.Add("total", 0);
+            playerCustomProperties.Add("win", 0);
             PhotonNetwork.LocalPlayer.SetCustomProperties(playerCustomProperties);//set play score
 
             gamecon.RequestScore();//request score
