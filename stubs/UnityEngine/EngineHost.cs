@@ -40,7 +40,7 @@ namespace UnityEngine
 
         static void Each(string message)
         {
-            foreach (var b in Behaviours().Where(b => b.started)) if (!b.destroyed) b.Send(message);
+            foreach (var b in Behaviours().Where(b => b.started)) b.Send(message);
         }
 
         static void Frame()
